@@ -315,7 +315,7 @@ namespace ValdaRix.Utilities
                 Byte[] outputBytes = new Byte[inputBytes.Length];
 
                 // Enumerate the output bytes(running the decryptor)
-                cryptoStream.Read(outputBytes, 0, outputBytes.Length);
+                cryptoStream.ReadAtLeast(outputBytes, outputBytes.Length, false);
 
                 string strEncodedOriginal = textConverter.GetString(outputBytes);
                 int nulPos = strEncodedOriginal.IndexOf('\0');
