@@ -154,7 +154,7 @@ namespace ValdaRix.Utilities
             if (strDicomTime != null && strDicomTime != "")
             {
                 DateTime dt;
-                int mod = strDicomTime.Length % 2;
+                int mod = strDicomTime.Split('.')[0].Length % 2;
                 if (DateTime.TryParse(strDicomTime, out dt))
                 {
                     Hour = dt.Hour.ToString();
@@ -169,6 +169,7 @@ namespace ValdaRix.Utilities
                 }
                 else
                 {
+                    strDicomTime = strDicomTime.Split('.')[0];
                     if (strDicomTime.Length == 2)
                     {
                         Hour = strDicomTime.Substring(0, strDicomTime.Length);

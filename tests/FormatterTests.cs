@@ -35,6 +35,8 @@ namespace ValdaRix.Utilities
         [InlineData("14", "14:00:00")]
         [InlineData("1430", "14:30:00")]
         [InlineData("143015", "14:30:15")]
+        [InlineData("143015.5", "14:30:15")]
+        [InlineData("143015.12", "14:30:15")]
         [InlineData("12:30:45", "12:30:45")]
         [InlineData("143", "00:00:00")]
         [InlineData("2561", "00:00:00")]
