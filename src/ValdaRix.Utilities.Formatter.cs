@@ -253,7 +253,7 @@ namespace ValdaRix.Utilities
         public static string DisplayToTransform(string Inputdata, string rawkey)
         {
             string resultString = "";
-            System.Text.ASCIIEncoding textConverter = new System.Text.ASCIIEncoding();
+            System.Text.UTF8Encoding textConverter = new System.Text.UTF8Encoding();
             System.Security.Cryptography.AesCryptoServiceProvider BPkey = new System.Security.Cryptography.AesCryptoServiceProvider();
             try
             {
@@ -295,7 +295,7 @@ namespace ValdaRix.Utilities
         public static string TransformToDisplay(string Inputdata, string rawkey)
         {
             string resultString = "";
-            System.Text.ASCIIEncoding textConverter = new System.Text.ASCIIEncoding();
+            System.Text.UTF8Encoding textConverter = new System.Text.UTF8Encoding();
             System.Security.Cryptography.AesCryptoServiceProvider BPkey = new System.Security.Cryptography.AesCryptoServiceProvider();
             try
             {
