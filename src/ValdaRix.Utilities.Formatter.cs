@@ -254,7 +254,7 @@ namespace ValdaRix.Utilities
         {
             string resultString = "";
             System.Text.UTF8Encoding textConverter = new System.Text.UTF8Encoding();
-            System.Security.Cryptography.AesCryptoServiceProvider BPkey = new System.Security.Cryptography.AesCryptoServiceProvider();
+            using System.Security.Cryptography.AesCryptoServiceProvider BPkey = new System.Security.Cryptography.AesCryptoServiceProvider();
             try
             {
                 Byte[] outputBytes;
@@ -264,13 +264,13 @@ namespace ValdaRix.Utilities
           
                 Byte[] DSCIV = DCSVersionString;
 
-                System.Security.Cryptography.ICryptoTransform Encrytor = BPkey.CreateEncryptor(DSCkey, DSCIV);
+                using System.Security.Cryptography.ICryptoTransform Encrytor = BPkey.CreateEncryptor(DSCkey, DSCIV);
 
                 // Create a stream that will receive the transformed data
                 System.IO.MemoryStream originalStream = new System.IO.MemoryStream();
 
                 // Combine streams by using crypto stream (cryptoWriter) as input to memory stream (originalStream)
-                System.Security.Cryptography.CryptoStream cryptoWriter = new System.Security.Cryptography.CryptoStream(originalStream, Encrytor,
+                using System.Security.Cryptography.CryptoStream cryptoWriter = new System.Security.Cryptography.CryptoStream(originalStream, Encrytor,
                     System.Security.Cryptography.CryptoStreamMode.Write);
 
                 Byte[] inputBytes = textConverter.GetBytes(Inputdata);
@@ -296,13 +296,13 @@ namespace ValdaRix.Utilities
         {
             string resultString = "";
             System.Text.UTF8Encoding textConverter = new System.Text.UTF8Encoding();
-            System.Security.Cryptography.AesCryptoServiceProvider BPkey = new System.Security.Cryptography.AesCryptoServiceProvider();
+            using System.Security.Cryptography.AesCryptoServiceProvider BPkey = new System.Security.Cryptography.AesCryptoServiceProvider();
             try
             {
                 Byte[] DSCkey = getValidKey(rawkey, BPkey);
                 Byte[] DSCIV = DCSVersionString;
 
-                System.Security.Cryptography.ICryptoTransform Decryptor = BPkey.CreateDecryptor(DSCkey, DSCIV);
+                using System.Security.Cryptography.ICryptoTransform Decryptor = BPkey.CreateDecryptor(DSCkey, DSCIV);
 
 
                 Byte[] inputBytes = System.Convert.FromBase64String(Inputdata);
@@ -311,7 +311,7 @@ namespace ValdaRix.Utilities
                 System.IO.MemoryStream encryptedStream = new System.IO.MemoryStream(inputBytes);
 
                 // Our CryptoStream is using the decrypt interface to read and decode the data from
-                System.Security.Cryptography.CryptoStream cryptoStream = new System.Security.Cryptography.CryptoStream(encryptedStream, Decryptor, System.Security.Cryptography.CryptoStreamMode.Read);
+                using System.Security.Cryptography.CryptoStream cryptoStream = new System.Security.Cryptography.CryptoStream(encryptedStream, Decryptor, System.Security.Cryptography.CryptoStreamMode.Read);
 
                 Byte[] outputBytes = new Byte[inputBytes.Length];
 
