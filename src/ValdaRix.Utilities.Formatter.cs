@@ -218,7 +218,7 @@ namespace ValdaRix.Utilities
             return strResult;
         }
 
-        private static readonly byte[] DCSVersionString =
+        private static readonly byte[] ZeroIV =
         {
             0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00
         };
@@ -262,9 +262,7 @@ namespace ValdaRix.Utilities
 
                 Byte[] DSCkey = getValidKey(rawkey, BPkey);
           
-                Byte[] DSCIV = DCSVersionString;
-
-                using System.Security.Cryptography.ICryptoTransform Encrytor = BPkey.CreateEncryptor(DSCkey, DSCIV);
+                using System.Security.Cryptography.ICryptoTransform Encrytor = BPkey.CreateEncryptor(DSCkey, ZeroIV);
 
                 // Create a stream that will receive the transformed data
                 System.IO.MemoryStream originalStream = new System.IO.MemoryStream();
@@ -300,9 +298,8 @@ namespace ValdaRix.Utilities
             try
             {
                 Byte[] DSCkey = getValidKey(rawkey, BPkey);
-                Byte[] DSCIV = DCSVersionString;
 
-                using System.Security.Cryptography.ICryptoTransform Decryptor = BPkey.CreateDecryptor(DSCkey, DSCIV);
+                using System.Security.Cryptography.ICryptoTransform Decryptor = BPkey.CreateDecryptor(DSCkey, ZeroIV);
 
 
                 Byte[] inputBytes = System.Convert.FromBase64String(Inputdata);
