@@ -254,21 +254,21 @@ namespace ValdaRix.Utilities
         {
             string resultString = "";
             System.Text.UTF8Encoding textConverter = new System.Text.UTF8Encoding();
-            using System.Security.Cryptography.AesCryptoServiceProvider BPkey = new System.Security.Cryptography.AesCryptoServiceProvider();
+            using System.Security.Cryptography.AesCryptoServiceProvider aesProvider = new System.Security.Cryptography.AesCryptoServiceProvider();
             try
             {
                 Byte[] outputBytes;
 
 
-                Byte[] DSCkey = getValidKey(rawkey, BPkey);
+                Byte[] aesKey = getValidKey(rawkey, aesProvider);
           
-                using System.Security.Cryptography.ICryptoTransform Encrytor = BPkey.CreateEncryptor(DSCkey, ZeroIV);
+                using System.Security.Cryptography.ICryptoTransform Encryptor = aesProvider.CreateEncryptor(aesKey, ZeroIV);
 
                 // Create a stream that will receive the transformed data
                 System.IO.MemoryStream originalStream = new System.IO.MemoryStream();
 
                 // Combine streams by using crypto stream (cryptoWriter) as input to memory stream (originalStream)
-                using System.Security.Cryptography.CryptoStream cryptoWriter = new System.Security.Cryptography.CryptoStream(originalStream, Encrytor,
+                using System.Security.Cryptography.CryptoStream cryptoWriter = new System.Security.Cryptography.CryptoStream(originalStream, Encryptor,
                     System.Security.Cryptography.CryptoStreamMode.Write);
 
                 Byte[] inputBytes = textConverter.GetBytes(Inputdata);
@@ -294,12 +294,12 @@ namespace ValdaRix.Utilities
         {
             string resultString = "";
             System.Text.UTF8Encoding textConverter = new System.Text.UTF8Encoding();
-            using System.Security.Cryptography.AesCryptoServiceProvider BPkey = new System.Security.Cryptography.AesCryptoServiceProvider();
+            using System.Security.Cryptography.AesCryptoServiceProvider aesProvider = new System.Security.Cryptography.AesCryptoServiceProvider();
             try
             {
-                Byte[] DSCkey = getValidKey(rawkey, BPkey);
+                Byte[] aesKey = getValidKey(rawkey, aesProvider);
 
-                using System.Security.Cryptography.ICryptoTransform Decryptor = BPkey.CreateDecryptor(DSCkey, ZeroIV);
+                using System.Security.Cryptography.ICryptoTransform Decryptor = aesProvider.CreateDecryptor(aesKey, ZeroIV);
 
 
                 Byte[] inputBytes = System.Convert.FromBase64String(Inputdata);
