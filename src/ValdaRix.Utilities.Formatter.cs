@@ -13,14 +13,13 @@ namespace ValdaRix.Utilities
 
         public static string ExtractLastName(string name)
         {
-            string nameToSplit = name;
             if (name == "")
             {
                 return name;
             }
             else if (name.Contains("^") || name.Contains("="))
             {
-                string[] splits = nameToSplit.Split(new char[] { '^', '=' });
+                string[] splits = name.Split(new char[] { '^', '=' });
                 if (splits.Length > 1)
                 {
                     return splits[0];
@@ -28,7 +27,7 @@ namespace ValdaRix.Utilities
             }
             else if (name.Contains(","))
             {
-                string[] splits = nameToSplit.Split(new char[] {','});
+                string[] splits = name.Split(new char[] {','});
                 if (splits.Length > 1)
                 {
                     return splits[0];
@@ -36,7 +35,7 @@ namespace ValdaRix.Utilities
             }
             else if (name.Contains(" "))
             {
-                string[] splits = nameToSplit.Split(new char[] { ' ' });
+                string[] splits = name.Split(new char[] { ' ' });
                 return splits[1];
             }
             return name;
@@ -44,14 +43,13 @@ namespace ValdaRix.Utilities
 
         public static string ExtractFirstName(string name)
         {
-            string nameToSplit = name;
             if (name == "")
             {
                 return name;
             }
             else if (name.Contains("^") || name.Contains("="))
             {
-                string[] splits = nameToSplit.Split(new char[] { '^', '=' });
+                string[] splits = name.Split(new char[] { '^', '=' });
                 if (splits.Length > 1)
                 {
                     return splits[1];
@@ -59,7 +57,7 @@ namespace ValdaRix.Utilities
             }
             else if (name.Contains(","))
             {
-                string[] splits = nameToSplit.Split(new char[] { ',' });
+                string[] splits = name.Split(new char[] { ',' });
                 if (splits.Length > 1)
                 {
                     return splits[1];
@@ -67,7 +65,7 @@ namespace ValdaRix.Utilities
             }
             else if (name.Contains(" "))
             {
-                string[] splits = nameToSplit.Split(new char[] { ' ' });
+                string[] splits = name.Split(new char[] { ' ' });
                 return splits[0];
             }
             return name;
