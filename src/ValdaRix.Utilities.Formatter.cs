@@ -195,8 +195,8 @@ namespace ValdaRix.Utilities
                 }
                 catch (System.Exception)
                 {
-                    DateTime dtCurrent = new DateTime();
-                    strServerTime = string.Format("{0:D2}:{1:D2}:{2:D2}",dtCurrent.Hour,dtCurrent.Minute,dtCurrent.Second);
+                    DateTime dtMidnight = new DateTime();
+                    strServerTime = string.Format("{0:D2}:{1:D2}:{2:D2}",dtMidnight.Hour,dtMidnight.Minute,dtMidnight.Second);
                 }
             }
             return strServerTime;
